@@ -81,6 +81,10 @@ namespace Updater.Tests
                 Assert.Equal("1.2.0.0", found.RemoteVersion);
                 Assert.Equal("2026/12/01 10:00:00", found.UpdateTime);
                 Assert.Equal("修复若干问题 " + StringResources.StringResources.GetString(11736), found.UpdateContent);
+
+                server.Head.AppVersion = "0.0.0.0";
+                server.Publish();
+                Assert.False(WUpdater.CheckUpdateSync(server.Cmd()));
             }
         }
 
@@ -139,6 +143,18 @@ namespace Updater.Tests
             Assert.Equal("http://127.0.0.1/{0}", cmd.UrlTemplate);
             Assert.Equal(3, cmd.MaxRetryDownloadCount);
             Assert.Null(XMLSerializeHelper.XmlDeserializeFromString<CmdInfo>("<CmdInfo>"));
+
+            string current = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = Path.GetDirectoryName(file);
+            try
+            {
+                XMLSerializeHelper.XmlSerilizeToFile(cmd, "plain.xml");
+            }
+            finally
+            {
+                Environment.CurrentDirectory = current;
+            }
+            Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(file), "plain.xml")));
         }
     }
 }

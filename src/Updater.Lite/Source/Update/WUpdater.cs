@@ -143,7 +143,15 @@ namespace Updater.Update
         public static bool CheckUpdateSync(CmdInfo cmdInfo)
         {
             Instance.Context.CmdInfo = cmdInfo;
-            Instance.GetUpdateInfo();
+            try
+            {
+                Instance.GetUpdateInfo();
+            }
+            catch (Exception ex) when (ex.Message == GetString2(11920))
+            {
+                //已是最新版本
+                return false;
+            }
             return Instance.Context.RemoteAppVersion > Instance.Context.LocalAppVersion;
         }
 
