@@ -1,4 +1,4 @@
-namespace FenreNo.SharpZipLib.Zip {
+namespace ICSharpCode.SharpZipLib.Zip {
     public partial class ZipFile : System.Collections.IEnumerable, System.IDisposable {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object GetEntryName(object entry) {
@@ -66,7 +66,7 @@ namespace FenreNo.SharpZipLib.Zip {
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void UpdateChecksum(object crc, object buffer, int offset, int count) {
-            ((FenreNo.SharpZipLib.Checksums.Crc32)crc).Update((byte[])buffer, offset, count);
+            ((ICSharpCode.SharpZipLib.Checksums.Crc32)crc).Update((byte[])buffer, offset, count);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void AddTestBytes(object status, long bytes) {
@@ -82,7 +82,7 @@ namespace FenreNo.SharpZipLib.Zip {
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static long GetChecksumValue(object crc) {
-            return ((FenreNo.SharpZipLib.Checksums.Crc32)crc).Value;
+            return ((ICSharpCode.SharpZipLib.Checksums.Crc32)crc).Value;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static int GetEntryFlags(object entry) {
@@ -126,7 +126,7 @@ namespace FenreNo.SharpZipLib.Zip {
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void ReadFullyFromStream(object stream, object buffer) {
-            FenreNo.SharpZipLib.Core.StreamUtils.ReadFully((System.IO.Stream)stream, (byte[])buffer);
+            ICSharpCode.SharpZipLib.Core.StreamUtils.ReadFully((System.IO.Stream)stream, (byte[])buffer);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static bool HasExtraHeader(object extraData, int headerID) {
@@ -166,7 +166,7 @@ namespace FenreNo.SharpZipLib.Zip {
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void SetFactoryNameTransform(object factory, object transform) {
-            ((IEntryFactory)factory).NameTransform = (FenreNo.SharpZipLib.Core.INameTransform)transform;
+            ((IEntryFactory)factory).NameTransform = (ICSharpCode.SharpZipLib.Core.INameTransform)transform;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static int AddToList(object list, object item) {
@@ -366,11 +366,11 @@ namespace FenreNo.SharpZipLib.Zip {
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object TransformFileName(object transform, object name) {
-            return ((FenreNo.SharpZipLib.Core.INameTransform)transform).TransformFile((string)name);
+            return ((ICSharpCode.SharpZipLib.Core.INameTransform)transform).TransformFile((string)name);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object TransformDirectoryName(object transform, object name) {
-            return ((FenreNo.SharpZipLib.Core.INameTransform)transform).TransformDirectory((string)name);
+            return ((ICSharpCode.SharpZipLib.Core.INameTransform)transform).TransformDirectory((string)name);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static int GetSmallerValue(int first, int second) {
@@ -390,7 +390,7 @@ namespace FenreNo.SharpZipLib.Zip {
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void SetDeflaterStreamOwner(object stream, bool value) {
-            ((FenreNo.SharpZipLib.Zip.Compression.Streams.DeflaterOutputStream)stream).IsStreamOwner = value;
+            ((ICSharpCode.SharpZipLib.Zip.Compression.Streams.DeflaterOutputStream)stream).IsStreamOwner = value;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object GetEntryStream(object reader) {

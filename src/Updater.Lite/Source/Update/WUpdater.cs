@@ -7,7 +7,7 @@ using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Threading;
-using FenreNo.SharpZipLib.Zip;
+using ICSharpCode.SharpZipLib.Zip;
 using Updater.Model;
 using Updater.Model.Events;
 using Updater.Util;
