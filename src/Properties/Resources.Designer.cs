@@ -5,7 +5,6 @@ namespace Updater.Properties
     using System.Diagnostics;
     using System.Drawing;
     using System.Resources;
-    using System.Runtime.CompilerServices;
 
     [DebuggerNonUserCode]
     [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
@@ -14,7 +13,6 @@ namespace Updater.Properties
         private static System.Globalization.CultureInfo resourceCulture;
         private static ResourceManager resourceMan;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal Resources()
         {
         }
@@ -22,7 +20,6 @@ namespace Updater.Properties
         [EditorBrowsable(EditorBrowsableState.Advanced)]
         internal static ResourceManager ResourceManager
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 if (object.ReferenceEquals(resourceMan, null))
@@ -36,12 +33,10 @@ namespace Updater.Properties
 
         internal static System.Globalization.CultureInfo Culture
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return resourceCulture;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 resourceCulture = value;
@@ -50,7 +45,6 @@ namespace Updater.Properties
 
         internal static Icon AppIcon
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 object obj = ResourceManager.GetObject("AppIcon", resourceCulture);

@@ -14,48 +14,47 @@ namespace Updater.Update
 
         public override void Write(string message)
         {
-            message = Logger(message, "");
+            message = FormatMessage(message, "");
             System.IO.File.AppendAllText(saveFullPath, message);
         }
 
         public override void Write(object obj)
         {
-            var message = Logger(obj, "");
+            var message = FormatMessage(obj, "");
             System.IO.File.AppendAllText(saveFullPath, message);
         }
 
         public override void WriteLine(object obj)
         {
-            var message = Logger(obj, "");
+            var message = FormatMessage(obj, "");
             System.IO.File.AppendAllText(saveFullPath, message);
         }
 
         public override void WriteLine(string message)
         {
-            message = Logger(message, "");
+            message = FormatMessage(message, "");
             System.IO.File.AppendAllText(saveFullPath, message);
         }
 
         public override void WriteLine(object obj, string category)
         {
-            var message = Logger(obj, category);
+            var message = FormatMessage(obj, category);
             System.IO.File.AppendAllText(saveFullPath, message);
         }
 
         public override void WriteLine(string message, string category)
         {
-            message = Logger(message, category);
+            message = FormatMessage(message, category);
             System.IO.File.AppendAllText(saveFullPath, message);
         }
 
-        private string Logger(object obj, string category)
+        private string FormatMessage(object obj, string category)
         {
             Exception ex = null;
             var str = new StringBuilder();
             var time = DateTime.Now;
             str.AppendFormat("\r\n 时间：{0} \r\n",time.ToString("yyyy-MM-dd:hh:mm:ss"));
-            var isCategory = string.IsNullOrEmpty(category);
-            if (!isCategory) //类别不是空则追加类别名称
+            if (!string.IsNullOrEmpty(category)) //类别不是空则追加类别名称
                 str.AppendFormat("【{0}】", category);
             if (obj is Exception) //如果是异常类型，则抛出异常的消息和堆栈
             {
@@ -67,8 +66,7 @@ namespace Updater.Update
             {
                 str.Append(obj.ToString() + "\r\n");
             }
-            var result = str.ToString();
-            return result;
+            return str.ToString();
         }
     }
 }

@@ -251,7 +251,7 @@ namespace Updater.Update
                     throw new Exception(GetString2(12004));
                 }
                 //清理临时文件
-                FilesBackup();
+                FilesCleanup();
             }
             catch (Exception ex)
             {
@@ -263,11 +263,11 @@ namespace Updater.Update
         }
         #endregion
 
-        #region FilesBackup
+        #region FilesCleanup
         /// <summary>
         /// 清理临时目录、备份目录及下载的文件。
         /// </summary>
-        private void FilesBackup()
+        private void FilesCleanup()
         {
             DirectoryInfo directoryInfo;
             try
@@ -337,8 +337,8 @@ namespace Updater.Update
                     continue;
                 }
 
-                var zipPath = Path.Combine(Context.ApplicationDirectory, packageInfo.FilePath);
-                bool isFileExists = File.Exists(zipPath);
+                var originFilePath = Path.Combine(Context.ApplicationDirectory, packageInfo.FilePath);
+                bool isFileExists = File.Exists(originFilePath);
                 if (isFileExists && Toolkit.HasMethod(packageInfo.Method, UpdateMethod.SkipIfExists))
                 {
                     Trace.WriteLine(GetString2(12324));
@@ -357,18 +357,18 @@ namespace Updater.Update
                     continue;
                 }
 
-                var hash = Updater.Util.Toolkit.GetFileHash(zipPath);
-                var nv = Updater.Util.Toolkit.GetFileVersion(zipPath);
-                var size = new FileInfo(zipPath).Length;
+                var hash = Updater.Util.Toolkit.GetFileHash(originFilePath);
+                var fileVersion = Updater.Util.Toolkit.GetFileVersion(originFilePath);
+                var size = new FileInfo(originFilePath).Length;
                 if (Toolkit.HasMethod(packageInfo.VerificationLevel, FileVerificationLevel.Hash) && hash != packageInfo.FileHash)
                 {
                     Trace.WriteLine(string.Format(GetString2(12394), hash, packageInfo.FileHash));
                     packageInfo.Id = id++;
                     PackagesToUpdate.Add(packageInfo);
                 }
-                else if (Toolkit.HasMethod(packageInfo.VerificationLevel, FileVerificationLevel.Version) && nv < new Version(packageInfo.Version))
+                else if (Toolkit.HasMethod(packageInfo.VerificationLevel, FileVerificationLevel.Version) && fileVersion < new Version(packageInfo.Version))
                 {
-                    Trace.WriteLine(string.Format(GetString2(12458), nv, packageInfo.Version));
+                    Trace.WriteLine(string.Format(GetString2(12458), fileVersion, packageInfo.Version));
                     packageInfo.Id = id++;
                     PackagesToUpdate.Add(packageInfo);
                 }
@@ -380,7 +380,7 @@ namespace Updater.Update
                 }
                 else
                 {
-                    Trace.WriteLine(string.Format(GetString2(12594), size, nv, hash, packageInfo.FileSize, packageInfo.Version, packageInfo.FileHash));
+                    Trace.WriteLine(string.Format(GetString2(12594), size, fileVersion, hash, packageInfo.FileSize, packageInfo.Version, packageInfo.FileHash));
                 }
             }
         }
@@ -401,8 +401,8 @@ namespace Updater.Update
             OnReport(GetString2(12696), 0, 0);
             Trace.WriteLine(GetString2(12722));
 
-            int T = Math.Max(1, Context.MultipleDownloadCount);
-            List<WWebClient> clients = new List<WWebClient>(T);
+            int clientCount = Math.Max(1, Context.MultipleDownloadCount);
+            List<WWebClient> clients = new List<WWebClient>(clientCount);
             AutoResetEvent completedEvent = new AutoResetEvent(false);
             int total = PackagesToUpdate.Count;
             bool hasError = false;
@@ -462,8 +462,8 @@ namespace Updater.Update
                 OnReport(string.Format(GetString2(14594), package.Id, total, package.FilePath, percent), 0, 0);
             };
 
-            Trace.WriteLine(GetString2(12768) + T + GetString2(12780));
-            for (int i = 0; i < T; i++)
+            Trace.WriteLine(GetString2(12768) + clientCount + GetString2(12780));
+            for (int i = 0; i < clientCount; i++)
             {
                 WWebClient webClient = Context.CreateWebClient();
                 webClient.DownloadFileCompleted += completeHandle;
@@ -770,13 +770,13 @@ namespace Updater.Update
         /// <summary>
         /// 内部触发Updater的更新结束的事件。
         /// </summary>
-        /// <param name="b">是否成功。</param>
-        private void OnComplete(bool b)
+        /// <param name="success">是否成功。</param>
+        private void OnComplete(bool success)
         {
             if (completeHandle == null) return;
             completeHandle(this, new CompleteEventArgs()
             {
-                Success = b,
+                Success = success,
             });
         }
 

@@ -7,7 +7,6 @@ using System.Diagnostics;
 using Updater.Model;
 using System.Security.Cryptography;
 using System.Windows.Forms;
-using System.Runtime.CompilerServices;
 
 namespace Updater.Util
 {
@@ -22,7 +21,6 @@ namespace Updater.Util
         /// <param name="path">目标路径。</param>
         /// <param name="dir">比较参考绝对目录路径。</param>
         /// <returns>相对路径。</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string MakeRelativePath(string path, string dir)
         {
             dir = dir.Replace('/', Path.DirectorySeparatorChar); // 改成 Windows 風格
@@ -49,7 +47,6 @@ namespace Updater.Util
         /// <param name="relativePath">目标路径。</param>
         /// <param name="dir">相对目录路径。</param>
         /// <returns>绝对路径。</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string MakeAbsolutePath(string relativePath, string dir)
         {
             string path = Path.Combine(dir, relativePath);
@@ -60,11 +57,9 @@ namespace Updater.Util
         /// </summary>
         /// <param name="filePath">檔案路徑。</param>
         /// <returns>檔案版本。</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static Version GetFileVersion(string filePath)
         {
-            bool b = File.Exists(filePath);
-            if (b)
+            if (File.Exists(filePath))
             {
                 FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(filePath);
 
@@ -86,7 +81,6 @@ namespace Updater.Util
         /// <param name="method">檔案驗證方式。</param>
         /// <param name="targetMethod">欲檢查的驗證方式。</param>
         /// <returns>有指定的驗證方式則為true，反之為false。</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool HasMethod(FileVerificationLevel method, FileVerificationLevel targetMethod)
         {
             return (method & targetMethod) > 0;
@@ -97,7 +91,6 @@ namespace Updater.Util
         /// <param name="method">檔案更新方式。</param>
         /// <param name="targetMethod">欲檢查的更新方式。</param>
         /// <returns>有指定的更新方式則為true，反之為false。</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool HasMethod(UpdateMethod method, UpdateMethod targetMethod)
         {
             return (method & targetMethod) > 0;
@@ -108,7 +101,6 @@ namespace Updater.Util
         /// </summary>
         /// <param name="filePath">檔名。</param>
         /// <returns>檔案的MD5值。</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetFileHash(string filePath)
         {
             MD5 md5 = MD5.Create();
@@ -119,12 +111,11 @@ namespace Updater.Util
         /// <summary>
         /// 解壓gzip位元陣列。
         /// </summary>
-        /// <param name="b">gzip位元陣列。</param>
+        /// <param name="data">gzip位元陣列。</param>
         /// <returns>解壓後的位元陣列。</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static byte[] DecompressGZip(byte[] b)
+        internal static byte[] DecompressGZip(byte[] data)
         {
-            using (MemoryStream ms = new MemoryStream(b))
+            using (MemoryStream ms = new MemoryStream(data))
             {
                 ms.Seek(0, SeekOrigin.Begin);
                 using (MemoryStream ds = new MemoryStream())

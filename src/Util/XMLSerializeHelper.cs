@@ -4,7 +4,6 @@ using System.Text;
 using System.Xml.Serialization;
 using System.IO;
 using System.Diagnostics;
-using System.Runtime.CompilerServices;
 
 namespace Updater.Util
 {
@@ -13,7 +12,6 @@ namespace Updater.Util
         /// <summary>
         /// 反序列化 XML
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static T XmlDeserializeFromString<T>(string content)
             where T : class
         {
@@ -36,7 +34,6 @@ namespace Updater.Util
         /// <summary>
         /// 序列化成XML
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void XmlSerilizeToFile(object objectToSerialize, string fileName)
         {
             FileStream fs = null;
@@ -53,7 +50,6 @@ namespace Updater.Util
         /// <summary>
         /// 序列化成XML
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string XmlSerilize(object objectToSerialize)
         {
             byte[] sByte;
