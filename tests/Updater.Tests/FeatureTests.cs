@@ -12,7 +12,7 @@ namespace Updater.Tests
     /// <summary>
     /// 每项功能一个简短测试。
     /// </summary>
-    public class JobTests
+    public class FeatureTests
     {
         [Fact]
         public void Update_ReplacesChangedAndAddsMissingFiles_ThenRemovesTempFolders()
